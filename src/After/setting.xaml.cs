@@ -109,7 +109,8 @@ namespace After
                 ini.Write("AfterSetting", "IPMesin", txtIPLAN.Text);
                 ini.Write("AfterSetting", "WSURL", txtURL.Text);
 
-                GlobalVariable.WSURL = txtURL.Text;
+                // The global gets the trailing "/" that readini gives it; After.ini keeps the URL as typed.
+                GlobalVariable.WSURL = (txtURL.Text.Substring(txtURL.Text.Length - 1, 1) == "/") ? txtURL.Text : txtURL.Text + @"/";
                 GlobalVariable.KoneksiMesin = cmbKoneksi.Text;
                 GlobalVariable.IPMesin = txtIPLAN.Text;
 
