@@ -37,7 +37,7 @@ namespace After
             {
                 GlobalVariable.MesinFP = ini.Read("AfterSetting", "MesinFP");
                 string url = ini.Read("AfterSetting", "WSURL");
-                GlobalVariable.WSURL = (url.Substring(url.Length - 1, 1) == "/") ? url : url + @"/";
+                GlobalVariable.WSURL = (url == "" || url.Substring(url.Length - 1, 1) == "/") ? url : url + @"/";
                 GlobalVariable.KTPReader = ini.Read("AfterSetting", "KTPReader");
                 GlobalVariable.KoneksiMesin = ini.Read("AfterSetting", "KoneksiMesin");
                 GlobalVariable.IPMesin = ini.Read("AfterSetting", "IPMesin");

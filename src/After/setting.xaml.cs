@@ -187,7 +187,7 @@ namespace After
                 result = false;
                 msg = "Koneksi Mesin Harus Diisi";
             }
-            else if (cmbKoneksi.Text == "LAN" && String.IsNullOrEmpty(txtIPLAN.Text) && chkktp.IsEnabled == true)
+            else if (cmbKoneksi.Text == "LAN" && String.IsNullOrEmpty(txtIPLAN.Text) && chkktp.IsChecked == true)
             {
                 result = false;
                 msg = "IP LAN Harus Diisi";
@@ -202,7 +202,7 @@ namespace After
                 IPAddress ipAddr;
                 // Only a non-empty IP is parsed here. An empty IP for LAN is caught by the earlier
                 // branch.
-                if (!String.IsNullOrEmpty(txtIPLAN.Text) && chkktp.IsEnabled == true && IPAddress.TryParse(txtIPLAN.Text, out ipAddr) == false)
+                if (!String.IsNullOrEmpty(txtIPLAN.Text) && chkktp.IsChecked == true && IPAddress.TryParse(txtIPLAN.Text, out ipAddr) == false)
                 {
                     result = false;
                     msg = "IP Address Salah";

@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
@@ -20,7 +21,7 @@ namespace ktp
             string sha2 = HexStringFromBytes(SHA1.Create().ComputeHash(bytesToHash));
             
 
-            var content = new StringContent("{\"USERID\":\"" + username + "\",\"PASS\":\"" + sha2 + "\"}", System.Text.Encoding.UTF8, "application/json");
+            var content = new StringContent("{\"USERID\":" + JsonConvert.ToString(username) + ",\"PASS\":\"" + sha2 + "\"}", System.Text.Encoding.UTF8, "application/json");
 
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
             var httpClient = new HttpClient();
@@ -61,6 +62,10 @@ namespace ktp
                 ret.errcode = "500";
                 ret.errmsg = "Username Atau Password Tidak Sesuai"; ;
             }
+            finally
+            {
+                httpClient.Dispose();
+            }
             
             return ret;
         }
@@ -69,7 +74,7 @@ namespace ktp
         {
             WSResponse ret = new WSResponse();
 
-            var content = new StringContent("{\"NIK\":\"" + peserta.NIK + "\",\"NAMA\":\"" + peserta.NAMA + "\",\"TMPLAHIR\":\"" + peserta.TMPLAHIR + "\",\"TGLLAHIR\":\"" + peserta.TGLLAHIR + "\",\"JENKEL\":\"" + peserta.JENKEL + "\",\"GOLDARAH\":\"" + peserta.GOLDARAH + "\",\"ALAMAT\":\"" + peserta.ALAMAT + "\",\"RT\":\"" + peserta.RT + "\",\"RW\":\"" + peserta.RW + "\",\"KELDESA\":\"" + peserta.KELDESA + "\",\"KECAMATAN\":\"" + peserta.KECAMATAN + "\",\"AGAMA\":\"" + peserta.AGAMA + "\",\"STATUSKAWIN\":\"" + peserta.STATUSKAWIN + "\",\"PEKERJAAN\":\"" + peserta.PEKERJAAN + "\",\"KEWARGANEGARAAN\":\"" + peserta.KEWARGANEGARAAN + "\",\"BERLAKU\":\"" + peserta.BERLAKU + "\",\"JARI\":\"\",\"POTO\":\"" + peserta.POTO + "\",\"TTD\":\"" + peserta.TTD + "\",\"PROVINSI\":\"" + peserta.PROVINSI + "\",\"KOTA\":\"" + peserta.KOTA + "\",\"USERID\":\"" + peserta.USERID + "\"}", System.Text.Encoding.UTF8, "application/json");
+            var content = new StringContent("{\"NIK\":" + JsonConvert.ToString(peserta.NIK) + ",\"NAMA\":" + JsonConvert.ToString(peserta.NAMA) + ",\"TMPLAHIR\":" + JsonConvert.ToString(peserta.TMPLAHIR) + ",\"TGLLAHIR\":" + JsonConvert.ToString(peserta.TGLLAHIR) + ",\"JENKEL\":" + JsonConvert.ToString(peserta.JENKEL) + ",\"GOLDARAH\":" + JsonConvert.ToString(peserta.GOLDARAH) + ",\"ALAMAT\":" + JsonConvert.ToString(peserta.ALAMAT) + ",\"RT\":" + JsonConvert.ToString(peserta.RT) + ",\"RW\":" + JsonConvert.ToString(peserta.RW) + ",\"KELDESA\":" + JsonConvert.ToString(peserta.KELDESA) + ",\"KECAMATAN\":" + JsonConvert.ToString(peserta.KECAMATAN) + ",\"AGAMA\":" + JsonConvert.ToString(peserta.AGAMA) + ",\"STATUSKAWIN\":" + JsonConvert.ToString(peserta.STATUSKAWIN) + ",\"PEKERJAAN\":" + JsonConvert.ToString(peserta.PEKERJAAN) + ",\"KEWARGANEGARAAN\":" + JsonConvert.ToString(peserta.KEWARGANEGARAAN) + ",\"BERLAKU\":" + JsonConvert.ToString(peserta.BERLAKU) + ",\"JARI\":\"\",\"POTO\":" + JsonConvert.ToString(peserta.POTO) + ",\"TTD\":" + JsonConvert.ToString(peserta.TTD) + ",\"PROVINSI\":" + JsonConvert.ToString(peserta.PROVINSI) + ",\"KOTA\":" + JsonConvert.ToString(peserta.KOTA) + ",\"USERID\":" + JsonConvert.ToString(peserta.USERID) + "}", System.Text.Encoding.UTF8, "application/json");
 
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
             var httpClient = new HttpClient();
@@ -106,6 +111,10 @@ namespace ktp
             {
                 ret.errcode = "500";
                 ret.errmsg = "Data Gagal Disimpan. Cobalah Beberapa Saat Lagi"; ;
+            }
+            finally
+            {
+                httpClient.Dispose();
             }
 
             return ret;
