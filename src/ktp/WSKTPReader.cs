@@ -18,10 +18,10 @@ namespace ktp
         {
             userLogin ret = new userLogin();
             byte[] bytesToHash = System.Text.Encoding.UTF8.GetBytes(password);
-            string sha2 = HexStringFromBytes(SHA1.Create().ComputeHash(bytesToHash));
+            string passwordHash = HexStringFromBytes(SHA1.Create().ComputeHash(bytesToHash));
             
 
-            var content = new StringContent("{\"USERID\":" + JsonConvert.ToString(username) + ",\"PASS\":\"" + sha2 + "\"}", System.Text.Encoding.UTF8, "application/json");
+            var content = new StringContent("{\"USERID\":" + JsonConvert.ToString(username) + ",\"PASS\":\"" + passwordHash + "\"}", System.Text.Encoding.UTF8, "application/json");
 
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
             var httpClient = new HttpClient();
@@ -30,8 +30,7 @@ namespace ktp
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             try
             {
-                HttpResponseMessage response = null;
-                response = await httpClient.PostAsync(url, content);
+                HttpResponseMessage response = await httpClient.PostAsync(url, content);
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -47,20 +46,20 @@ namespace ktp
                     else
                     {
                         ret.errcode = "500";
-                        ret.errmsg = "Username Atau Password Tidak Sesuai"; ;
+                        ret.errmsg = "Username Atau Password Tidak Sesuai";
                     }
 
                 }
                 else
                 {
                     ret.errcode = "500";
-                    ret.errmsg = "Username Atau Password Tidak Sesuai"; ;
+                    ret.errmsg = "Username Atau Password Tidak Sesuai";
                 }
             }
             catch (Exception e)
             {
                 ret.errcode = "500";
-                ret.errmsg = "Username Atau Password Tidak Sesuai"; ;
+                ret.errmsg = "Username Atau Password Tidak Sesuai";
             }
             finally
             {
@@ -83,8 +82,7 @@ namespace ktp
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             try
             {
-                HttpResponseMessage response = null;
-                response = await httpClient.PostAsync(url, content);
+                HttpResponseMessage response = await httpClient.PostAsync(url, content);
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -98,19 +96,19 @@ namespace ktp
                     else
                     {
                         ret.errcode = "500";
-                        ret.errmsg = "Data Gagal Disimpan. Cobalah Beberapa Saat Lagi"; ;
+                        ret.errmsg = "Data Gagal Disimpan. Cobalah Beberapa Saat Lagi";
                     }
                 }
                 else
                 {
                     ret.errcode = "500";
-                    ret.errmsg = "Data Gagal Disimpan. Cobalah Beberapa Saat Lagi"; ;
+                    ret.errmsg = "Data Gagal Disimpan. Cobalah Beberapa Saat Lagi";
                 }
             }
             catch (Exception e)
             {
                 ret.errcode = "500";
-                ret.errmsg = "Data Gagal Disimpan. Cobalah Beberapa Saat Lagi"; ;
+                ret.errmsg = "Data Gagal Disimpan. Cobalah Beberapa Saat Lagi";
             }
             finally
             {
@@ -163,8 +161,7 @@ namespace ktp
             StringBuilder sb = new StringBuilder();
             foreach (byte b in bytes)
             {
-                var hex = b.ToString("x2");
-                sb.Append(hex);
+                sb.Append(b.ToString("x2"));
             }
             return sb.ToString();
         }
