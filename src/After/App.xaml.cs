@@ -17,8 +17,8 @@ namespace After
             // still be empty.
             if (String.IsNullOrEmpty(GlobalVariable.WSURL) || String.IsNullOrEmpty(GlobalVariable.KTPReader) || String.IsNullOrEmpty(GlobalVariable.MesinFP))
             {
-                setting loginForm = new setting();
-                loginForm.Show();
+                setting settingForm = new setting();
+                settingForm.Show();
             }
             else
             {
@@ -31,7 +31,7 @@ namespace After
 
         private static void readini()
         {
-            string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location).ToString() + @"\After.ini";
+            string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\After.ini";
             INIFile ini = new INIFile(path);
             try
             {

@@ -8,7 +8,8 @@ namespace After
         public static string IPMesin = "";
         public static string MesinFP = "";
         /// <summary>
-        /// Stays 0 until the first successful save, which opens the main window and sets it to 1.
+        /// Set to 1 when the main window first opens: at start when the settings are complete, else
+        /// on the first save of the setting window.
         /// </summary>
         public static int startUp = 0;
         public static string AppVersion = "2:2";

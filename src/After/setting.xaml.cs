@@ -80,7 +80,7 @@ namespace After
             {
                 // The INI file sits in the folder of the running assembly. All keys go under the
                 // AfterSetting section.
-                INIFile ini = new INIFile(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location).ToString() + "\\After.ini");
+                INIFile ini = new INIFile(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\After.ini");
 
                 // Flags are stored as "1" or "0" in both the file and the globals, matching what
                 // the constructor reads back.
